@@ -47,6 +47,31 @@ namespace InternetBankTools
     }
 
 	#region Настройки логов
+	// Базовый класс настроек журнала: подключи <baseKeyName>\Enabled и <baseKeyName>\Level
+	internal abstract class SKSBRegistryLogSettings
+	{
+		protected string baseKeyName;
+
+		public virtual string GetDefaultLogLevel()
+		{
+			return "";
+		}
+
+		public bool Enabled
+		{
+			get { return SKSBRegistry.GetKeyValue(baseKeyName + @"\Enabled") == "1"; }
+		}
+
+		public string LogLevel
+		{
+			get
+			{
+				string level = SKSBRegistry.GetKeyValue(baseKeyName + @"\Level");
+				return level == "" ? GetDefaultLogLevel() : level;
+			}
+		}
+	}
+
 	// Класс настройки журнала
 	internal sealed class SKSBLogSettings : SKSBRegistryLogSettings
 	{

@@ -3,12 +3,15 @@ using System.IO;
 using System.Text;
 using Ionic.Zip;
 using System.Xml;
+using Cleanup;
 
 namespace InternetBankTools
 {
 	// Класс, реализующий доступ к настройкам СКСЖ через файл
 	internal class SKSJSettings
 	{
+		static IBTLogger IBLogger = IBTLogger.InstanceLogger();
+
 		#region Работа с файлом параметров
 		// Получить путь к папке скрытых файлов
 		public static string GetAppletStorePath()
@@ -33,9 +36,9 @@ namespace InternetBankTools
 		public static void Synchronize()
 		{
 			// сохранить новые параметры
-			IBTLogger.Info("ACTION Синхронизация настроек SKSJ с настройками SKSB");
+			IBLogger.Info("ACTION Синхронизация настроек SKSJ с настройками SKSB");
 			string sksjFileName = GetConfigFilename();
-			IBTLogger.Info(string.Format("Файл конфигурации SKSJ=\"{0}\"", sksjFileName));
+			IBLogger.Info(string.Format("Файл конфигурации SKSJ=\"{0}\"", sksjFileName));
 			if (Directory.Exists(Path.GetDirectoryName(sksjFileName)))
 			{
 				XmlWriter writer = null;
@@ -81,8 +84,8 @@ namespace InternetBankTools
 				}
 			}
 			else
-				IBTLogger.Warning(string.Format("Отсутствует каталог \"{0}\"", Path.GetDirectoryName(sksjFileName)));
-			IBTLogger.Info("ACTION Синхронизация настроек SKSJ с настройками SKSB завершена");
+				IBLogger.Warning(string.Format("Отсутствует каталог \"{0}\"", Path.GetDirectoryName(sksjFileName)));
+			IBLogger.Info("ACTION Синхронизация настроек SKSJ с настройками SKSB завершена");
 		}
 		#endregion
 	}
