@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace InternetBank.Tests
+namespace InternetBankTests
 {
     public class CleanupTests
     {

@@ -1,9 +1,11 @@
 using System;
+using System.Globalization;
 using System.IO;
 using InternetBankTools;
+using InternetBankTools.Properties;
 using Xunit;
 
-namespace InternetBank.Tests
+namespace InternetBankTests
 {
     public class ToolsTests
     {
@@ -58,6 +60,13 @@ namespace InternetBank.Tests
 
             Assert.Equal("42", SKSBRegistry.GetKeyValue(@"Test\Value"));
             Assert.Equal("", SKSBRegistry.GetKeyValue(@"Test\Absent"));
+        }
+
+        [Fact]
+        public void ResourcesFollowTheLanguage()
+        {
+            Assert.Equal("Отмена", Resources.ResourceManager.GetString("MessageBoxCancelButton", CultureInfo.GetCultureInfo(1049)));
+            Assert.Equal("Cancel", Resources.ResourceManager.GetString("MessageBoxCancelButton", CultureInfo.GetCultureInfo(1033)));
         }
     }
 }

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using InternetBankLauncher.Properties;
+using InternetBankTools.Properties;
 
 namespace InternetBankLauncher
 {
