@@ -36,7 +36,7 @@ namespace InternetBankTests
         [Fact]
         public void MainCleanupDeletesProgramFolderAndClearsSksj()
         {
-            string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            string root = ToolsTests.NewFolder();
             string home = Path.Combine(root, "home"), sksj = Path.Combine(home, ".sksj");
             Environment.SetEnvironmentVariable("ProgramFiles(x86)", Path.Combine(root, "pf"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, "AppData", "Roaming"));

@@ -16,7 +16,7 @@ namespace InternetBankTests
         // A browser program that writes its arguments to its own file, <program>.opened
         static string newBrowser(string name)
         {
-            string program = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName, name);
+            string program = Path.Combine(ToolsTests.NewFolder(), name);
             File.WriteAllText(program, "#!/bin/sh\necho \"$@\" > \"$0.tmp\" && mv \"$0.tmp\" \"$0.opened\"\n");
             Process.Start("chmod", "+x \"" + program + "\"").WaitForExit();
             return program;

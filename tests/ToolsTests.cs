@@ -9,10 +9,16 @@ namespace InternetBankTests
 {
     public class ToolsTests
     {
+        // A new empty folder in the temp folder
+        internal static string NewFolder()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        }
+
         // A fresh USERPROFILE, with the applet store folder that SKSJSettings names or without it.
         internal static string NewUserProfile(bool withAppletStore)
         {
-            string profile = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            string profile = NewFolder();
             Environment.SetEnvironmentVariable("USERPROFILE", profile);
             if (withAppletStore)
                 Directory.CreateDirectory(Path.GetDirectoryName(SKSJSettings.GetConfigFilename()));
