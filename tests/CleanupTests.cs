@@ -44,8 +44,8 @@ namespace InternetBankTests
             File.SetAttributes(newFile(Path.Combine(root, "pf", "LORLETIA", "bin", ".hidden", "a.dll")), FileAttributes.ReadOnly);
             newFile(Path.Combine(sksj, "top.txt"));
             newFile(Path.Combine(sksj, ".applet", "config.xml"));
-            newFile(Path.Combine(sksj, "cache", "c.bin"));
-            Directory.CreateDirectory(Path.Combine(sksj, "logs"));
+            newFile(Path.Combine(sksj, "cache", "sub", "deep", "c.bin"));
+            Directory.CreateDirectory(Path.Combine(sksj, "logs", "old"));
 
             ActionResult result;
             runCleanup(out result);
@@ -55,7 +55,7 @@ namespace InternetBankTests
             Assert.False(Directory.Exists(Path.Combine(sksj, "cache")));
             Assert.Empty(Directory.GetFiles(sksj, "*", SearchOption.AllDirectories));
             Assert.True(Directory.Exists(Path.Combine(sksj, ".applet")));
-            Assert.True(Directory.Exists(Path.Combine(sksj, "logs")));
+            Assert.True(Directory.Exists(Path.Combine(sksj, "logs", "old")));
             string log = File.ReadAllText(Path.Combine(Path.GetTempPath(), "InternetBank_PrepairCleanup.log"));
             Assert.Contains("Удалена директория: " + Path.Combine(root, "pf", "LORLETIA"), log);
             Assert.Contains("Удалён файл: " + Path.Combine(sksj, "top.txt"), log);

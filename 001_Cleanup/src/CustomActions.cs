@@ -85,7 +85,7 @@ namespace Cleanup
         public static void ClearSKSJNMHostFolder(string path)
         {
             
-            List<DirectoryInfo> subDirs = DirectoriesList.GetListSubFoldersFromPath(path);
+            DirectoryInfo[] subDirs = new DirectoryInfo(path).GetDirectories();
             foreach (DirectoryInfo pathSubDir in subDirs)
             {
                 if (pathSubDir.Name.ToUpper() != ".applet".ToUpper() && pathSubDir.Name.ToUpper() != "logs".ToUpper() && pathSubDir.Name.ToUpper() != ".sksj".ToUpper())                
