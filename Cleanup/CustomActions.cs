@@ -24,14 +24,14 @@ namespace Cleanup
                     }
                     catch (Exception x)
                     {
-                        IBLogger.Error("Ошибка очистки директории: \"" + dir + "\"." + "\tErrorMessage: " + x.Message);
+                        IBLogger.Error("Ошибка очистки директории: \"" + dir + "\".\tErrorMessage: " + x.Message);
                     }
                 }
             }
             catch (Exception ex)
             {
                 session.Log(ex.StackTrace);
-                session.Log(ex.Message.ToString());
+                session.Log(ex.Message);
             }
 
             session.Log("Custom Action executed was successful");
@@ -105,8 +105,8 @@ namespace Cleanup
 
         public static void DeleteFiles(string path)
         {
-            DirectoryInfo appletDir = new DirectoryInfo(path);
-            foreach (var file in appletDir.GetFiles())
+            DirectoryInfo dir = new DirectoryInfo(path);
+            foreach (var file in dir.GetFiles())
             {
                 IBLogger.Info("Удаление файла: " + file.FullName);
                 file.Attributes = file.Attributes & ~(FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.Archive);

@@ -71,7 +71,6 @@ namespace Cleanup
         /// <returns>Строка с информацией о пользователе.</returns>
         private string GetUserDescription(WindowsIdentity userIdentity)
         {
-            string name = userIdentity.Name;
             string params_ = "";
 
             if (userIdentity.IsAuthenticated)
