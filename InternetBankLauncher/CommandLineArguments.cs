@@ -17,7 +17,7 @@ namespace InternetBankLauncher
                 if (arg.Equals("-url", StringComparison.OrdinalIgnoreCase))
                 {
                     if (i < args.Length - 1)
-                        URL = string.Concat(args[i + 1], "#");
+                        URL = args[i + 1] + "#";
                     i++;
                 }
                 else if (arg.Equals("-resetBrowser", StringComparison.OrdinalIgnoreCase))

@@ -21,9 +21,8 @@ namespace InternetBankLauncher
                 setAppLanguage();
 
                 var arguments = new CommandLineArguments(args);
-                bool isSharedSetup = arguments.SharedSetup;
 
-                if (!InternetBankSetup.Run(isSharedSetup))
+                if (!InternetBankSetup.Run(arguments.SharedSetup))
                     return;
             
                 if (!string.IsNullOrEmpty(arguments.URL))
